@@ -240,6 +240,7 @@ namespace SpreadRateCalculator.Tests
             Click("btnPump");
             Assert.IsType<PumpRate>(Current);
             Assert.Equal("12", Shown("txtBarLength"));
+            Assert.Equal(Color.Yellow, Find<Button>("btnSpeedUnitDefault").TextColor);
         }
     }
 }

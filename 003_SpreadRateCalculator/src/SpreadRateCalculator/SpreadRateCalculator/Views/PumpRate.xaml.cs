@@ -310,10 +310,10 @@ namespace SpreadRateCalculator.Views
             switch (AppVars.SavedInputs.SpeedUnits)
             {
                 case "FPM":
-                case "MPH":
+                case "m/min":
                     SelectDefaultSpeedUnit();
                     break;
-                default: // METERS_MIN or KPH
+                default: // MPH or KPH
                     SelectAltSpeedUnit();
                     break;
             }
