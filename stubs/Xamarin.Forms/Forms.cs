@@ -29,8 +29,8 @@ namespace Xamarin.Forms
         {
             get
             {
-                ContentPropertyAttribute content = GetType().GetCustomAttribute<ContentPropertyAttribute>();
-                object value = content == null ? null : GetType().GetProperty(content.Name).GetValue(this);
+                PropertyInfo content = ContentPropertyAttribute.Of(GetType());
+                object value = content == null ? null : content.GetValue(this);
                 return value as IEnumerable<Element> ?? (value is Element element ? new[] { element } : new Element[0]);
             }
         }
@@ -323,6 +323,13 @@ namespace Xamarin.Forms
         public ContentPropertyAttribute(string ParamName) { Name = ParamName; }
 
         public string Name { get; private set; }
+
+        // The property that a type's content children go to, or null where it names none
+        internal static PropertyInfo Of(Type Owner)
+        {
+            ContentPropertyAttribute content = Owner.GetCustomAttribute<ContentPropertyAttribute>();
+            return content == null ? null : Owner.GetProperty(content.Name);
+        }
     }
 
     public interface IPlatformElementConfiguration<out TPlatform, out TElement> where TElement : Element { }

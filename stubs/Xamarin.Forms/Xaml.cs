@@ -66,7 +66,7 @@ namespace Xamarin.Forms.Xaml
                     PropertyInfo property = built.GetType().GetProperty(child.Name.LocalName.Split('.')[1]);
                     foreach (XElement value in child.Elements()) Add(built, property, value, Root, Names);
                 }
-                else Add(built, built.GetType().GetProperty(built.GetType().GetCustomAttribute<ContentPropertyAttribute>().Name), child, Root, Names);
+                else Add(built, ContentPropertyAttribute.Of(built.GetType()), child, Root, Names);
             }
             return built;
         }
