@@ -144,10 +144,10 @@ namespace SpreadRateCalculator.Views
         #region Private methods
         private bool IsValid()
         {
-            bool hasBarWidth = ViewUtil.IsFieldValid(lblBarLength.Text, txtBarLength, lblValSum, true);
+            bool hasBarLength = ViewUtil.IsFieldValid(lblBarLength.Text, txtBarLength, lblValSum, true);
             bool hasRate = ViewUtil.IsFieldValid(lblApplicationRate.Text, txtApplicationRate, lblValSum, true);
             bool hasDistributorSpeed = ViewUtil.IsFieldValid(lblSpeed.Text, txtSpeed, lblValSum, true);
-            return hasBarWidth && hasRate && hasDistributorSpeed;
+            return hasBarLength && hasRate && hasDistributorSpeed;
         }
 
         private void LoadFromAppVar()
