@@ -18,7 +18,7 @@ namespace SpreadRateCalculator.Views
             SetLbls();
             Units.OnRecalc += btnCalc_Clicked;
 
-            if (Xamarin.Forms.Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
 			{
 				ViewUtil.FixEntryHeight(txtDepth, txtLength, txtPercent, txtRequired, txtWidth);
                 ViewUtil.FixBtnHeight(btnBinder, btnClear, btnPump);
@@ -114,8 +114,7 @@ namespace SpreadRateCalculator.Views
 
         private void ShowAggregateRequired()
         {
-            double requiredAggregate = Calc.Calculations.AggregateRequired(AppVars.SavedInputs);
-            txtRequired.Text = requiredAggregate.ToString("n1");
+            txtRequired.Text = Calc.Calculations.AggregateRequired(AppVars.SavedInputs).ToString("n1");
         }
     }
 }
